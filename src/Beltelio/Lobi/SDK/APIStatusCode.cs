@@ -1,0 +1,10 @@
+namespace Beltelio.Lobi.SDK
+{
+	public enum APIStatusCode
+	{
+		Success          = 0,
+		NetworkError     = 100,
+		ResponseError    = 101,
+		FatalError       = 102,
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Beltelio.Lobi.SDK
+{
+	public class LobiRecCamera : MonoBehaviour
+	{
+		void OnPreRender()
+		{
+			LobiRec.CameraPreRender();
+		}
+	}
+}
