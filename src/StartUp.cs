@@ -235,7 +235,7 @@ public class StartUp : MonoBehaviour
 		yield return StartCoroutine( 
 			requestClassObj.serverRequest(
 				"Data.php?action=upNickname",
-				"{\"userId\":" + this.userId + ", \"nickname\":" + JsonMapper.ToJson( name ) + "}",
+				"{\"userId\":" + this.userId + ", \"nickname\":" + JsonMapper.ToJson( new JsonData( name ) ) + "}",
 				string.Empty,
 				string.Empty,
 				true
