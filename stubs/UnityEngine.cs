@@ -497,8 +497,9 @@ namespace UnityEngine {
 					foreach (DictionaryEntry h in headers) { client.Headers[(string)h.Key] = (string)h.Value; }
 					text = Encoding.UTF8.GetString(client.UploadData(url, "POST", postData));
 				}
-			} catch (WebException e) {
-				HttpWebResponse response = e.Response as HttpWebResponse;
+			} catch (Exception e) {
+				WebException web = e as WebException;
+				HttpWebResponse response = web != null ? web.Response as HttpWebResponse : null;
 				error = response != null ? (int)response.StatusCode + " " + response.StatusDescription : e.Message;
 			}
 		}
