@@ -62,7 +62,7 @@ public class DataServer {
 				status = 401;
 			} else {
 				try {
-					lock (this) { answer = Answer(action, Params(request)); }
+					answer = Answer(action, Params(request));
 				} catch (Exception e) {
 					status = 400;
 					answer = e.Message;
