@@ -1,5 +1,7 @@
 // Stand-in for the Unity engine: only the members that the scripts in src/ call, plus Application.Start (the host's
-// scene hook and first level) and Application.RunFrame (one frame). What a player would see and hear goes to standard output.
+// scene hook and first level) and Application.RunFrame (one frame: Awake and Start, Update, Invoke and coroutines,
+// physics, OnPreRender, OnGUI, then destroyed objects go and a pending level loads).
+// What a player would see and hear goes to standard output, a line each.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -139,8 +141,6 @@ namespace UnityEngine {
 
 	public class MonoBehaviour : Component {
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
-		internal static List<KeyValuePair<MonoBehaviour, string>> invokes = new List<KeyValuePair<MonoBehaviour, string>>();
-		internal static List<int> invokeFrames = new List<int>();
 
 		public Coroutine StartCoroutine(IEnumerator routine) {
 			Coroutine co = new Coroutine { owner = this, routine = routine };
@@ -149,9 +149,11 @@ namespace UnityEngine {
 			return co;
 		}
 
-		public void Invoke(string method, float seconds) {
-			invokes.Add(new KeyValuePair<MonoBehaviour, string>(this, method));
-			invokeFrames.Add((int)Math.Ceiling(seconds / Time.deltaTime));
+		public void Invoke(string method, float seconds) { StartCoroutine(Delayed(method, seconds)); }
+
+		IEnumerator Delayed(string method, float seconds) {
+			for (int frames = (int)Math.Ceiling(seconds / Time.deltaTime); frames > 0; frames--) { yield return null; }
+			Call(method, null);
 		}
 
 		internal bool Call(string method, object value) {
@@ -356,8 +358,6 @@ namespace UnityEngine {
 		public static void Start(Action<string> sceneBuilder, string level) {
 			foreach (GameObject g in GameObject.all) { g.kept = false; }
 			MonoBehaviour.coroutines.Clear();
-			MonoBehaviour.invokes.Clear();
-			MonoBehaviour.invokeFrames.Clear();
 			buildScene = sceneBuilder;
 			pendingLevel = level;
 			EndFrame();
@@ -369,14 +369,6 @@ namespace UnityEngine {
 			foreach (MonoBehaviour b in scripts.FindAll(s => !s.started && s)) { b.started = true; b.Call("Start", null); }
 			foreach (MonoBehaviour b in Scripts()) {
 				if (b.started) { b.Call("Update", null); }
-			}
-			for (int i = MonoBehaviour.invokes.Count - 1; i >= 0; i--) {
-				if (--MonoBehaviour.invokeFrames[i] > 0) { continue; }
-				MonoBehaviour b = MonoBehaviour.invokes[i].Key;
-				string method = MonoBehaviour.invokes[i].Value;
-				MonoBehaviour.invokes.RemoveAt(i);
-				MonoBehaviour.invokeFrames.RemoveAt(i);
-				if (b) { b.Call(method, null); }
 			}
 			// Newest first, so that a coroutine waiting on a nested one that ends goes on in the same frame.
 			Coroutine[] running = MonoBehaviour.coroutines.ToArray();
