@@ -12,7 +12,6 @@ public class Enemy : MonoBehaviour
 		x = Random.Range(-2.0f, 2.0f);
 		direction = new Vector3(x, -1.0f, 0); // falling direction
 
-		spd = Random.Range(10f, 15f);
 		rigidbody.velocity = direction.normalized * spd;
 	}
 

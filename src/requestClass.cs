@@ -10,7 +10,7 @@ using LitJson;
 
 public class requestClass : MonoBehaviour {
 
-    public string dataServer = "http://data.games.example/gokiburi/";
+    public string dataServer = "https://data.games.example/gokiburi/";
 
     private string result = "";
 

@@ -177,6 +177,8 @@ public class GameTests {
 		Run("frames 3");
 		Assert.Equal(2, Bugs().Length);
 		Assert.Equal(0.6f, GameObject.Find("StageManager").GetComponent<StageManager>().SpawnInterval);
+		// From 26 caught, a new bug falls at 15 to 20.
+		Assert.InRange(Bugs().Max(b => { Vector3 v = b.rigidbody.velocity; return Math.Sqrt(v.x * v.x + v.y * v.y); }), 15, 20);
 	}
 
 	[Fact]
