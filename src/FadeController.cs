@@ -48,7 +48,7 @@ public class FadeController : MonoBehaviour
 			}
 		}
 		
-		else if ((int)fadeoutToScene > (int)FADE_SCENE.NO_FADE)
+		else if (fadeoutToScene > FADE_SCENE.NO_FADE)
 		{
 			float fadeActionSpeed = Mathf.Clamp01(Time.deltaTime);
 			

@@ -67,9 +67,9 @@ public class requestClass : MonoBehaviour {
 		} else {
 		
 			if ( encrypFlg ){
-				result = AppEncrypt.decrypt( (string)res.text );
+				result = AppEncrypt.decrypt( res.text );
 			} else {
-				result = (string)res.text;
+				result = res.text;
 			}
                 Debug.Log(url);
 		}
@@ -105,9 +105,9 @@ public class requestClass : MonoBehaviour {
 		} else {
 			
 			if ( encrypFlg ){		// answer decryption
-				result = AppEncrypt.decrypt( (string)res.text );
+				result = AppEncrypt.decrypt( res.text );
 			} else {
-				result = (string)res.text;
+				result = res.text;
 			}
 		}
 	}
