@@ -32,11 +32,8 @@ public class AppEncrypt
         rijndael.KeySize = 256;
         rijndael.BlockSize = 256;
 
-        var key = new byte[0];
-        var iv = new byte[0];
-
-        key = Encoding.UTF8.GetBytes(prmKey);
-        iv = Encoding.UTF8.GetBytes(prmInitVector);
+        var key = Encoding.UTF8.GetBytes(prmKey);
+        var iv = Encoding.UTF8.GetBytes(prmInitVector);
 
 
         var encryptor = rijndael.CreateEncryptor(key, iv);
@@ -66,11 +63,8 @@ public class AppEncrypt
         rijndael.KeySize = 256;
         rijndael.BlockSize = 256;
 
-        var key = new byte[0];
-        var iv = new byte[0];
-
-        key = Encoding.UTF8.GetBytes(prmKey);
-        iv = Encoding.UTF8.GetBytes(prmInitVector);
+        var key = Encoding.UTF8.GetBytes(prmKey);
+        var iv = Encoding.UTF8.GetBytes(prmInitVector);
 
         var sourceData = Convert.FromBase64String(toDecrypt);
         var resultData = new byte[sourceData.Length];
