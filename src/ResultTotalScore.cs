@@ -21,6 +21,6 @@ public class ResultTotalScore : MonoBehaviour {
 	}
 	
 	void Update () {
-		text.text = totalscore + "" + string.Empty;
+		text.text = totalscore + "";
 	}
 }

@@ -25,6 +25,6 @@ public class Score : MonoBehaviour {
 			PlayerPrefs.SetInt (highscorekey, highscore);
 			PlayerPrefs.Save ();
 		}
-		text.text = score + "" + string.Empty;
+		text.text = score + "";
 	}
 }
