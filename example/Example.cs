@@ -64,7 +64,7 @@ public static class Example {
 			Sounds("TitleSoundManager", "title bgm", "button").AddComponent<TitleSoundManager>();
 			break;
 		case "Stage":
-			GameObject camera = Box("Main Camera", "MainCamera", new Vector3(0, 0, -10), new Vector3(0, 0, 0));
+			GameObject camera = Box("Main Camera", "MainCamera", new Vector3(0, 0, -10), Vector3.zero);
 			camera.AddComponent<Camera>();
 			camera.AddComponent<LobiRecCamera>();
 			new GameObject("Flash");
